@@ -68,6 +68,7 @@ namespace ElviLix
 			btnPause.bmpDull = bmpPause;
 			btnPause.bmpHighlight = bmpPause_Highlight;
 			btnPause.Hide();
+			btnPause.MouseClick = btnPause_Click;
 
 			btnStartStop = new Button(ref SPContainer);
 			btnStartStop.bmpDull = bmpRecord;
@@ -246,6 +247,7 @@ namespace ElviLix
 
 							btnPause.bmpDull = bmpPause;
 							btnPause.bmpHighlight = bmpPause_Highlight;
+							btnPause.Show();
 
 							break;
 					}

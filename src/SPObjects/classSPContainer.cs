@@ -813,7 +813,7 @@ namespace SPObjects
         // ===========================================================================:
         private void txtFocus_KeyDown (object sender, KeyEventArgs e)
         {
-            bolKeyState [e.KeyValue] = true;
+            bolKeyState [(byte)e.KeyValue] = true;
             if (cEleFocused != null)
             {
                 switch (cEleFocused.eSP_ObjectType)
@@ -833,7 +833,7 @@ namespace SPObjects
         // ===========================================================================:
         private void txtFocus_KeyUp (object sender, KeyEventArgs e)
         {
-            bolKeyState [e.KeyValue] = false;
+            bolKeyState [(byte)e.KeyValue] = false;
             if (cEleFocused != null)
             {
                 switch (cEleFocused.eSP_ObjectType)

@@ -154,6 +154,8 @@ namespace SPObjects
                     {
                         Parent.NeedsToBeRedrawn = true;
                     }
+                    // a hidden element is painted over with the background, as a removed one is
+                    if (!bolVisible) SPContainer.lstElements_Removed = true;
                     NeedsToBeRedrawn = true;
                 }
             }

@@ -18,7 +18,7 @@ namespace SPObjects
 		{
 			this.SPContainer = SPContainer;
 			cEle.obj = this;
-			eSP_ObjectType = cEle.eSP_ObjectType=enuSweepPrune_ObjectType.Get_Point;
+			eSP_ObjectType = cEle.eSP_ObjectType=enuSweepPrune_ObjectType.getPoint;
 			cEle.Name = "getPoint";
 			Backcolor_Change = new EventHandler(GrbBackcolorChanged);
 			Forecolor_Change = new EventHandler(GrbForecolorChanged);

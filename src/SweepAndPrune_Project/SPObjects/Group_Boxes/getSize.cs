@@ -19,7 +19,7 @@ namespace SPObjects
 		{
 			this.SPContainer = SPContainer;
 			cEle.obj = this;
-			eSP_ObjectType = cEle.eSP_ObjectType=enuSweepPrune_ObjectType.Get_Size;
+			eSP_ObjectType = cEle.eSP_ObjectType=enuSweepPrune_ObjectType.getSize;
 			cEle.Name = "getSize";
 			Backcolor_Change = new EventHandler(GrbBackcolorChanged);
 			Forecolor_Change = new EventHandler(GrbForecolorChanged);

@@ -1,0 +1,132 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using SPObjects;
+using Xunit;
+
+using Button = SPObjects.Button;
+using GroupBox = SPObjects.GroupBox;
+using ListBox = SPObjects.ListBox;
+using Panel = SPObjects.Panel;
+
+namespace ElviLix.Tests
+{
+	public class SPObjectsTests
+	{
+		PictureBox pic = new PictureBox();
+		SPContainer SPContainer = null;
+
+		public SPObjectsTests()
+		{
+			pic.Size = new Size(300, 300);
+			SPContainer = new SPContainer(ref pic);
+			SPContainer.Building_Start();
+		}
+
+		void Building_Complete(Rectangle recSPArea)
+		{
+			SPContainer.recSPArea = recSPArea;
+			SPContainer.recVisible = new Rectangle(new Point(), pic.Size);
+			SPContainer.Building_Complete();
+		}
+
+		static MouseEventArgs Mouse(Point pt, int intDelta)
+		{
+			return new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, intDelta);
+		}
+
+		static T Place<T>(T obj, int intLeft, int intTop, int intWidth, int intHeight) where T : SweepPrune_Object
+		{
+			obj.Location = new Point(intLeft, intTop);
+			obj.Size = new Size(intWidth, intHeight);
+			return obj;
+		}
+
+		static void Same(object[] expected, System.Collections.Generic.List<classSweepAndPrune_Element> lstFound)
+		{
+			Assert.Equal(expected.OrderBy(obj => obj.GetHashCode()), lstFound.Select(cEle => cEle.obj).OrderBy(obj => obj.GetHashCode()));
+		}
+
+		#region classSweepAndPrune_Engine
+		[Fact]
+		public void Search_FindsExactlyTheElementsUnderAPointOrRectangle_ChildrenByTheirParent()
+		{
+			Panel pnlA = Place(new Panel(ref SPContainer), 0, 0, 100, 100);
+			Panel pnlB = Place(new Panel(ref SPContainer), 50, 50, 100, 100);
+			GroupBox grb = Place(new GroupBox(ref SPContainer), 200, 0, 80, 80);
+			Button btnChild = new Button(ref SPContainer);
+			grb.cEle.lstEle.Add(ref btnChild.cEle);
+			Place(btnChild, 10, 10, 20, 20);
+
+			Same(new object[] { pnlA, pnlB }, SPContainer.Search(new Point(60, 60)));
+			Same(new object[] { pnlB }, SPContainer.Search(new Point(100, 100)));
+			Same(new object[] { grb, btnChild }, SPContainer.Search(new Point(215, 15)));
+			// the child's own rec holds (15, 15), but it stands at its parent's place
+			Same(new object[] { pnlA }, SPContainer.Search(new Point(15, 15)));
+
+			Same(new object[] { pnlA, pnlB }, SPContainer.Search(new Rectangle(90, 90, 20, 20)));
+			Same(new object[] { pnlB, grb }, SPContainer.Search(new Point(140, 60), new Point(205, 160)));
+			Same(new object[] { }, SPContainer.Search(new Rectangle(100, 0, 100, 40)));
+		}
+
+		[Fact]
+		public void Search_AfterAMove_FindsTheElementAtItsNewPlaceOnly()
+		{
+			Panel pnlA = Place(new Panel(ref SPContainer), 0, 0, 100, 100);
+			Panel pnlB = Place(new Panel(ref SPContainer), 50, 50, 100, 100);
+			Same(new object[] { pnlA, pnlB }, SPContainer.Search(new Point(60, 60)));
+
+			pnlB.Location = new Point(200, 200);
+
+			Same(new object[] { pnlA }, SPContainer.Search(new Point(60, 60)));
+			Same(new object[] { pnlB }, SPContainer.Search(new Point(210, 210)));
+		}
+		#endregion
+
+		[Fact]
+		public void ListBox_MouseSelectsAndWheelScrollsWithinTheList_ContainerStaysPut()
+		{
+			ListBox lbx = new ListBox(ref SPContainer);
+			for (int i = 0; i < 10; i++)
+				lbx.Items.Add("Item " + i);
+			int h = lbx.Font.Height;
+			Place(lbx, 0, 0, 100, 3 * h);
+			Building_Complete(new Rectangle(0, 0, 300, 900));
+			Point ptRow1 = new Point(10, h + h / 2);
+
+			SPContainer.MouseMove(pic, Mouse(ptRow1, 0));
+			SPContainer.MouseDown(pic, Mouse(ptRow1, 0));
+			Assert.Equal(1, lbx.SelectedIndex);
+
+			SPContainer.MouseWheel(pic, Mouse(ptRow1, -120));
+			SPContainer.MouseDown(pic, Mouse(ptRow1, 0));
+			Assert.Equal(2, lbx.SelectedIndex);
+
+			for (int i = 0; i < 20; i++)
+				SPContainer.MouseWheel(pic, Mouse(ptRow1, -120));
+			SPContainer.MouseDown(pic, Mouse(ptRow1, 0));
+			Assert.Equal(10 - 3 + 1, lbx.SelectedIndex);
+			Assert.Equal(0, SPContainer.recVisible.Top);
+		}
+
+		[Fact]
+		public void getRectangle_WheelOverADigit_ChangesValueAndRaisesValueChanged()
+		{
+			getRectangle grc = new getRectangle(ref SPContainer);
+			grc.Location = new Point(10, 10);
+			grc.Width = 250;
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+			int intChanged = 0;
+			grc.ValueChanged = (sender, e) => intChanged++;
+
+			Rectangle rec = SPContainer.lstElements.Single(cEle => cEle.Name == "nudWidth").recSP;
+			Point ptUnits = new Point(rec.Right - 6, rec.Top + rec.Height / 2);
+			SPContainer.MouseMove(pic, Mouse(ptUnits, 0));
+			SPContainer.MouseWheel(pic, Mouse(ptUnits, 120));
+
+			Assert.Equal(new Rectangle(10, 10, 11, 10), grc.Value);
+			Assert.Equal(1, intChanged);
+		}
+	}
+}

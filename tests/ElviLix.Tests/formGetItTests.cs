@@ -1,0 +1,74 @@
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SPObjects;
+using Xunit;
+
+using Button = SPObjects.Button;
+using Label = SPObjects.Label;
+
+namespace ElviLix.Tests
+{
+	public class formGetItTests
+	{
+		// shows the recorder and waits for its Activated handler to lay it out (needs a window manager)
+		static SPContainer Show(formGetIt form)
+		{
+			form.Show();
+			Assert.True(Pump.Until(() => form.Width == 130, 10000), "formGetIt was not laid out: is a window manager running?");
+			return (SPContainer)typeof(formGetIt).GetField("SPContainer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+
+		static MouseEventArgs Mouse(Point pt, int intDelta)
+		{
+			return new MouseEventArgs(MouseButtons.None, 0, pt.X, pt.Y, intDelta);
+		}
+
+		[Fact]
+		public void Start_ShowsHeadingRecordButtonAndFrameRate()
+		{
+			using (formGetIt form = new formGetIt())
+			{
+				SPContainer SPContainer = Show(form);
+
+				Label lblHeading = (Label)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.Label).obj;
+				Assert.Equal("LANRANEX - Get-It", lblHeading.Text);
+				Assert.Equal(2, SPContainer.lstElements.Count(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.Button));
+				numericUpDown nudFrameRate = (numericUpDown)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.numericUpDown).obj;
+				Assert.Equal("Frame Rate:", nudFrameRate.Heading);
+				Assert.Equal(10, nudFrameRate.Value);
+
+				// only the record button shows until recording starts, and the mouse finds it where it is drawn
+				Button btnStartStop = (Button)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.Button && cEle.Visible).obj;
+				Point ptCenter = new Point(btnStartStop.Left + btnStartStop.Width / 2, btnStartStop.Top + btnStartStop.Height / 2);
+				Assert.Equal(new[] { btnStartStop.cEle }, SPContainer.Search(ptCenter));
+				Assert.Equal(Color.FromArgb(255, 0, 0), ((Bitmap)SPContainer.pic.Image).GetPixel(ptCenter.X, ptCenter.Y));
+			}
+		}
+
+		[Fact]
+		public void FrameRate_WheelChangesTheDigitUnderTheMouse_Within6To50()
+		{
+			using (formGetIt form = new formGetIt())
+			{
+				SPContainer SPContainer = Show(form);
+				numericUpDown nudFrameRate = (numericUpDown)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.numericUpDown).obj;
+				Rectangle rec = nudFrameRate.cEle.recSP;
+				Point ptUnits = new Point(rec.Right - 6, rec.Top + rec.Height / 2);
+				Point ptTens = new Point(ptUnits.X - nudFrameRate.szChar.Width, ptUnits.Y);
+
+				SPContainer.MouseMove(SPContainer.pic, Mouse(ptUnits, 0));
+				SPContainer.MouseWheel(SPContainer.pic, Mouse(ptUnits, 120));
+				Assert.Equal(11, nudFrameRate.Value);
+
+				SPContainer.MouseMove(SPContainer.pic, Mouse(ptTens, 0));
+				SPContainer.MouseWheel(SPContainer.pic, Mouse(ptTens, -120));
+				Assert.Equal(6, nudFrameRate.Value);
+				for (int i = 0; i < 5; i++)
+					SPContainer.MouseWheel(SPContainer.pic, Mouse(ptTens, 120));
+				Assert.Equal(50, nudFrameRate.Value);
+			}
+		}
+	}
+}
