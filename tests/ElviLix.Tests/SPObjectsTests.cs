@@ -43,9 +43,10 @@ namespace ElviLix.Tests
 			return obj;
 		}
 
-		static void Same(object[] expected, System.Collections.Generic.List<classSweepAndPrune_Element> lstFound)
+		// compares by ID: xunit would describe the controls themselves through their drawing properties
+		static void Same(SweepPrune_Object[] expected, System.Collections.Generic.List<classSweepAndPrune_Element> lstFound)
 		{
-			Assert.Equal(expected.OrderBy(obj => obj.GetHashCode()), lstFound.Select(cEle => cEle.obj).OrderBy(obj => obj.GetHashCode()));
+			Assert.Equal(expected.Select(obj => obj.cEle.ID).OrderBy(intID => intID), lstFound.Select(cEle => cEle.ID).OrderBy(intID => intID));
 		}
 
 		#region classSweepAndPrune_Engine
@@ -59,15 +60,15 @@ namespace ElviLix.Tests
 			grb.cEle.lstEle.Add(ref btnChild.cEle);
 			Place(btnChild, 10, 10, 20, 20);
 
-			Same(new object[] { pnlA, pnlB }, SPContainer.Search(new Point(60, 60)));
-			Same(new object[] { pnlB }, SPContainer.Search(new Point(100, 100)));
-			Same(new object[] { grb, btnChild }, SPContainer.Search(new Point(215, 15)));
+			Same(new SweepPrune_Object[] { pnlA, pnlB }, SPContainer.Search(new Point(60, 60)));
+			Same(new SweepPrune_Object[] { pnlB }, SPContainer.Search(new Point(100, 100)));
+			Same(new SweepPrune_Object[] { grb, btnChild }, SPContainer.Search(new Point(215, 15)));
 			// the child's own rec holds (15, 15), but it stands at its parent's place
-			Same(new object[] { pnlA }, SPContainer.Search(new Point(15, 15)));
+			Same(new SweepPrune_Object[] { pnlA }, SPContainer.Search(new Point(15, 15)));
 
-			Same(new object[] { pnlA, pnlB }, SPContainer.Search(new Rectangle(90, 90, 20, 20)));
-			Same(new object[] { pnlB, grb }, SPContainer.Search(new Point(140, 60), new Point(205, 160)));
-			Same(new object[] { }, SPContainer.Search(new Rectangle(100, 0, 100, 40)));
+			Same(new SweepPrune_Object[] { pnlA, pnlB }, SPContainer.Search(new Rectangle(90, 90, 20, 20)));
+			Same(new SweepPrune_Object[] { pnlB, grb }, SPContainer.Search(new Point(140, 60), new Point(205, 160)));
+			Same(new SweepPrune_Object[] { }, SPContainer.Search(new Rectangle(100, 0, 100, 40)));
 		}
 
 		[Fact]
@@ -75,12 +76,12 @@ namespace ElviLix.Tests
 		{
 			Panel pnlA = Place(new Panel(ref SPContainer), 0, 0, 100, 100);
 			Panel pnlB = Place(new Panel(ref SPContainer), 50, 50, 100, 100);
-			Same(new object[] { pnlA, pnlB }, SPContainer.Search(new Point(60, 60)));
+			Same(new SweepPrune_Object[] { pnlA, pnlB }, SPContainer.Search(new Point(60, 60)));
 
 			pnlB.Location = new Point(200, 200);
 
-			Same(new object[] { pnlA }, SPContainer.Search(new Point(60, 60)));
-			Same(new object[] { pnlB }, SPContainer.Search(new Point(210, 210)));
+			Same(new SweepPrune_Object[] { pnlA }, SPContainer.Search(new Point(60, 60)));
+			Same(new SweepPrune_Object[] { pnlB }, SPContainer.Search(new Point(210, 210)));
 		}
 		#endregion
 

@@ -42,7 +42,7 @@ namespace ElviLix.Tests
 				// only the record button shows until recording starts, and the mouse finds it where it is drawn
 				Button btnStartStop = (Button)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.Button && cEle.Visible).obj;
 				Point ptCenter = new Point(btnStartStop.Left + btnStartStop.Width / 2, btnStartStop.Top + btnStartStop.Height / 2);
-				Assert.Equal(new[] { btnStartStop.cEle }, SPContainer.Search(ptCenter));
+				Assert.Equal(new[] { btnStartStop.cEle.ID }, SPContainer.Search(ptCenter).Select(cEle => cEle.ID));
 				Assert.Equal(Color.FromArgb(255, 0, 0), ((Bitmap)SPContainer.pic.Image).GetPixel(ptCenter.X, ptCenter.Y));
 			}
 		}
