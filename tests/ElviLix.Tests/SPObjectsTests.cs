@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SPObjects;
 using Xunit;
@@ -82,6 +83,32 @@ namespace ElviLix.Tests
 
 			Same(new SweepPrune_Object[] { pnlA }, SPContainer.Search(new Point(60, 60)));
 			Same(new SweepPrune_Object[] { pnlB }, SPContainer.Search(new Point(210, 210)));
+		}
+		#endregion
+
+		#region SPContainer
+		[Fact]
+		public void Hide_PaintsTheElementOverWithTheBackground()
+		{
+			SPContainer.BackColor = Color.White;
+			Button btn = Place(new Button(ref SPContainer), 10, 10, 50, 20);
+			btn.BackColor = Color.Red;
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+			Assert.Equal(Color.Red.ToArgb(), ((Bitmap)pic.Image).GetPixel(20, 20).ToArgb());
+
+			btn.Hide();
+
+			Assert.Equal(Color.White.ToArgb(), ((Bitmap)pic.Image).GetPixel(20, 20).ToArgb());
+		}
+
+		[Fact]
+		public void KeyState_HoldsAModifierKeyWhileItIsDown()
+		{
+			// as the key reaches the container's hidden TextBox; Mono's KeyValue carries the modifier bits too
+			MethodInfo OnKeyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+			OnKeyDown.Invoke(SPContainer.txtFocus, new object[] { new KeyEventArgs(Keys.ControlKey | Keys.Control) });
+
+			Assert.True(SPContainer.KeyState((int)Keys.ControlKey));
 		}
 		#endregion
 
