@@ -7,6 +7,7 @@ using SPObjects;
 using Xunit;
 
 using Button = SPObjects.Button;
+using CheckBox = SPObjects.CheckBox;
 using GroupBox = SPObjects.GroupBox;
 using ListBox = SPObjects.ListBox;
 using Panel = SPObjects.Panel;
@@ -99,6 +100,61 @@ namespace ElviLix.Tests
 			btn.Hide();
 
 			Assert.Equal(Color.White.ToArgb(), ((Bitmap)pic.Image).GetPixel(20, 20).ToArgb());
+		}
+
+		void Click(Point pt)
+		{
+			SPContainer.MouseMove(pic, Mouse(pt, 0));
+			SPContainer.MouseDown(pic, Mouse(pt, 0));
+			SPContainer.MouseUP(pic, Mouse(pt, 0));
+			SPContainer.MouseClick(pic, Mouse(pt, 0));
+		}
+
+		[Fact]
+		public void Click_TogglesACheckBoxAndCallsAButton_AKeyGoesIntoTheFocusedTextbox()
+		{
+			CheckBox chx = Place(new CheckBox(ref SPContainer), 10, 10, 100, 20);
+			Button btn = Place(new Button(ref SPContainer), 10, 40, 100, 20);
+			Textbox txt = Place(new Textbox(ref SPContainer), 10, 70, 200, 20);
+			txt.Text = "ab";
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+			int intClicks = 0;
+			btn.MouseClick = (sender, e) => intClicks++;
+
+			Click(new Point(20, 20));
+			Assert.True(chx.Checked);
+			Click(new Point(20, 20));
+			Assert.False(chx.Checked);
+			Click(new Point(20, 50));
+			Assert.Equal(1, intClicks);
+
+			// a click past the text puts the caret at its end; the key reaches the hidden TextBox as a WM_CHAR
+			Click(new Point(200, 80));
+			MethodInfo WndProc = typeof(TextBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+			Message msg = Message.Create(SPContainer.txtFocus.Handle, 0x0102, (IntPtr)'c', IntPtr.Zero);
+			WndProc.Invoke(SPContainer.txtFocus, new object[] { msg });
+			Assert.Equal("abc", txt.Text);
+		}
+
+		[Fact]
+		public void Scrolling_DragTheVerticalBarOrWheelOverNoControl_StaysWithinTheArea()
+		{
+			Place(new Button(ref SPContainer), 0, 0, 100, 20);
+			Building_Complete(new Rectangle(0, 0, 300, 900));
+			// the slider fills the top third of the bar at the right edge
+			Point ptBar = new Point(pic.Width - 2, 50);
+			SPContainer.MouseMove(pic, Mouse(ptBar, 0));
+			SPContainer.MouseDown(pic, Mouse(ptBar, 0));
+			SPContainer.MouseMove(pic, Mouse(new Point(ptBar.X, 150), 0));
+			Assert.Equal(300, SPContainer.recVisible.Top);
+			SPContainer.MouseMove(pic, Mouse(new Point(ptBar.X, 1000), 0));
+			Assert.Equal(new Rectangle(0, 600, 300, 300), SPContainer.recVisible);
+			SPContainer.MouseUP(pic, Mouse(new Point(ptBar.X, 1000), 0));
+
+			Point ptEmpty = new Point(150, 150);
+			SPContainer.MouseMove(pic, Mouse(ptEmpty, 0));
+			SPContainer.MouseWheel(pic, Mouse(ptEmpty, 120));
+			Assert.InRange(SPContainer.recVisible.Top, 0, 599);
 		}
 
 		[Fact]

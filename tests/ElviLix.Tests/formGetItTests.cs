@@ -32,8 +32,7 @@ namespace ElviLix.Tests
 			{
 				SPContainer SPContainer = Show(form);
 
-				Label lblHeading = (Label)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.Label).obj;
-				Assert.Equal("LANRANEX - Get-It", lblHeading.Text);
+				Assert.Equal("LANRANEX - Get-It", Heading(SPContainer).Text);
 				Assert.Equal(2, SPContainer.lstElements.Count(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.Button));
 				numericUpDown nudFrameRate = (numericUpDown)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.numericUpDown).obj;
 				Assert.Equal("Frame Rate:", nudFrameRate.Heading);
@@ -45,6 +44,47 @@ namespace ElviLix.Tests
 				Assert.Equal(new[] { btnStartStop.cEle.ID }, SPContainer.Search(ptCenter).Select(cEle => cEle.ID));
 				Assert.Equal(Color.FromArgb(255, 0, 0), ((Bitmap)SPContainer.pic.Image).GetPixel(ptCenter.X, ptCenter.Y));
 			}
+		}
+
+		static Label Heading(SPContainer SPContainer)
+		{
+			return (Label)SPContainer.lstElements.Single(cEle => cEle.eSP_ObjectType == enuSweepPrune_ObjectType.Label).obj;
+		}
+
+		[Fact]
+		public void Heading_LeftDragMovesTheFormWithThePointer_UntilMouseUp()
+		{
+			using (formGetIt form = new formGetIt())
+			{
+				SPContainer SPContainer = Show(form);
+				Point ptGrab = new Point(40, Heading(SPContainer).Height / 2);
+				SPContainer.MouseMove(SPContainer.pic, Mouse(ptGrab, 0));
+				SPContainer.MouseDown(SPContainer.pic, new MouseEventArgs(MouseButtons.Left, 1, ptGrab.X, ptGrab.Y, 0));
+
+				Cursor.Position = new Point(300, 200);
+				Assert.True(Pump.Until(() => form.Location == new Point(300 - ptGrab.X, 200 - ptGrab.Y), 3000), "the form is at " + form.Location);
+
+				SPContainer.MouseUP(SPContainer.pic, new MouseEventArgs(MouseButtons.Left, 1, ptGrab.X, ptGrab.Y, 0));
+				Cursor.Position = new Point(400, 300);
+				Pump.For(500);
+				Assert.Equal(new Point(300 - ptGrab.X, 200 - ptGrab.Y), form.Location);
+			}
+		}
+
+		[Fact]
+		public void HeadingMenu_TopMostToggles_QuitDisposesTheForm()
+		{
+			formGetIt form = new formGetIt();
+			Menu.MenuItemCollection mnuItems = Heading(Show(form)).ContextMenu.MenuItems;
+			Assert.Equal(new[] { "TopMost", "quit" }, mnuItems.Cast<MenuItem>().Select(mnu => mnu.Text));
+
+			mnuItems[0].PerformClick();
+			Assert.True(form.TopMost);
+			mnuItems[0].PerformClick();
+			Assert.False(form.TopMost);
+
+			mnuItems[1].PerformClick();
+			Assert.True(form.IsDisposed);
 		}
 
 		[Fact]
