@@ -131,7 +131,8 @@ namespace ElviLix.Tests
 			// a click past the text puts the caret at its end; the key reaches the hidden TextBox as a WM_CHAR
 			Click(new Point(200, 80));
 			MethodInfo WndProc = typeof(TextBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
-			Message msg = Message.Create(SPContainer.txtFocus.Handle, 0x0102, (IntPtr)'c', IntPtr.Zero);
+			const int WM_CHAR = 0x0102;
+			Message msg = Message.Create(SPContainer.txtFocus.Handle, WM_CHAR, (IntPtr)'c', IntPtr.Zero);
 			WndProc.Invoke(SPContainer.txtFocus, new object[] { msg });
 			Assert.Equal("abc", txt.Text);
 		}

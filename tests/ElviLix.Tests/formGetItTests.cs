@@ -59,12 +59,13 @@ namespace ElviLix.Tests
 				SPContainer SPContainer = Show(form);
 				Point ptGrab = new Point(40, Heading(SPContainer).Height / 2);
 				SPContainer.MouseMove(SPContainer.pic, Mouse(ptGrab, 0));
-				SPContainer.MouseDown(SPContainer.pic, new MouseEventArgs(MouseButtons.Left, 1, ptGrab.X, ptGrab.Y, 0));
+				MouseEventArgs eLeft = new MouseEventArgs(MouseButtons.Left, 1, ptGrab.X, ptGrab.Y, 0);
+				SPContainer.MouseDown(SPContainer.pic, eLeft);
 
 				Cursor.Position = new Point(300, 200);
 				Assert.True(Pump.Until(() => form.Location == new Point(300 - ptGrab.X, 200 - ptGrab.Y), 3000), "the form is at " + form.Location);
 
-				SPContainer.MouseUP(SPContainer.pic, new MouseEventArgs(MouseButtons.Left, 1, ptGrab.X, ptGrab.Y, 0));
+				SPContainer.MouseUP(SPContainer.pic, eLeft);
 				Cursor.Position = new Point(400, 300);
 				Pump.For(500);
 				Assert.Equal(new Point(300 - ptGrab.X, 200 - ptGrab.Y), form.Location);
