@@ -234,12 +234,14 @@ namespace SPObjects
                     {
                         #region IF Button Doesn't Pop in SweepPrune Area Then
                         if (!BlendIntoSPContainer)
-                            g.FillRectangle(new SolidBrush(BackColor_Highlight), rLocal);
+                            using (SolidBrush sbr = new SolidBrush(BackColor_Highlight))
+                                g.FillRectangle(sbr, rLocal);
                         #endregion
                     }
                     #endregion
 
-                    g.DrawString(Text, Font, new SolidBrush(ForeColor_Highlight), new Point(1, 1));
+                    using (SolidBrush sbr = new SolidBrush(ForeColor_Highlight))
+                        g.DrawString(Text, Font, sbr, new Point(1, 1));
                 }
                 #endregion
                 #region .Toggled == false AND .Highlight == false Then
@@ -274,12 +276,14 @@ namespace SPObjects
                     {
                         #region IF Not Pop Background Then
                         if (!BlendIntoSPContainer)
-                            g.FillRectangle(new SolidBrush(BackColor_Dull), rLocal);
+                            using (SolidBrush sbr = new SolidBrush(BackColor_Dull))
+                                g.FillRectangle(sbr, rLocal);
                         #endregion
                     }
                     #endregion
 
-                    g.DrawString(Text, Font, new SolidBrush(ForeColor_Dull), rLocal.Location);
+                    using (SolidBrush sbr = new SolidBrush(ForeColor_Dull))
+                        g.DrawString(Text, Font, sbr, rLocal.Location);
                 }
                 #endregion
             }

@@ -107,6 +107,7 @@ namespace SPObjects
                     g.DrawLine(pn, new Point(rctCheckBox.Left + 1, rctCheckBox.Top + 1), new Point(rctCheckBox.Right - 1, rctCheckBox.Bottom - 1));
                     g.DrawLine(pn, new Point(rctCheckBox.Right - 1, rctCheckBox.Top + 1), new Point(rctCheckBox.Left + 1, rctCheckBox.Bottom - 1));
                 }
+                pn.Dispose();
 
 
                 #region Draw Eles

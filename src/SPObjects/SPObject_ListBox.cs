@@ -155,14 +155,18 @@ namespace SPObjects
                     bool bolSelected = (TopIndex + intRow == SelectedIndex);
 
                     if (bolSelected)
-                        g.FillRectangle(new SolidBrush(BackColor_Highlight), recItem);
-                    g.DrawString(Items[TopIndex + intRow], Font, bolSelected ? new SolidBrush(ForeColor_Highlight) : sbrForeColor, recItem.Location);
+                        using (SolidBrush sbr = new SolidBrush(BackColor_Highlight))
+                            g.FillRectangle(sbr, recItem);
+                    using (SolidBrush sbr = new SolidBrush(ForeColor_Highlight))
+                        g.DrawString(Items[TopIndex + intRow], Font, bolSelected ? sbr : sbrForeColor, recItem.Location);
                     if (intRow == HighlightRow)
-                        g.DrawRectangle(new Pen(ForeColor_Dull), recItem);
+                        using (Pen pen = new Pen(ForeColor_Dull))
+                            g.DrawRectangle(pen, recItem);
                 }
                 #endregion
 
-                g.DrawRectangle(new Pen(ForeColor_Dull), new Rectangle(0, 0, bmp.Width - 1, bmp.Height - 1));
+                using (Pen pen = new Pen(ForeColor_Dull))
+                    g.DrawRectangle(pen, new Rectangle(0, 0, bmp.Width - 1, bmp.Height - 1));
             }
             Image = bmp;
         }

@@ -339,7 +339,7 @@ namespace SPObjects
                 {
                     if(intCount == intHighlightIndex)
                     {
-                        Point ptHighlight = new Point(Width - (1 + intCount) * szChar.Width, (bmp.Height - szChar.Height) / 2);
+                        Point ptHighlight = new Point(Width - (1 + intCount) * szChar.Width - intRightTab, (bmp.Height - szChar.Height) / 2);
                         g.FillRectangle(sbrForeColor, new RectangleF(ptHighlight.X, 0, szChar.Width, bmp.Height));
                     }
                 }

@@ -131,7 +131,8 @@ namespace SPObjects
                 using (Graphics g = Graphics.FromImage(bmpFGLength))
                 {
                     //Insert Mask
-                    g.FillRectangle(new SolidBrush(clrMask), new RectangleF(0, 0, bmpFGLength.Width, bmpFGLength.Height));
+                    using (SolidBrush sbrMask = new SolidBrush(clrMask))
+                        g.FillRectangle(sbrMask, new RectangleF(0, 0, bmpFGLength.Width, bmpFGLength.Height));
                     //Painting the Progress Bar. Bmp only needs to be same height as button and of length of the ProgressBar's length
                     g.FillRectangle(sbrForeColor, new RectangleF(0, 0, intLength, Height));
                     //Insert Text
@@ -151,7 +152,10 @@ namespace SPObjects
                 g.DrawString(Text, Font, sbrForeColor, pt);
                 //Draw in other bitmap
                 if (bmpFGLength != null)
+                {
                     g.DrawImage(bmpFGLength, new PointF(0, 0));
+                    bmpFGLength.Dispose();
+                }
 
                 #region Draw Eles
                 for (int intCount = 0; intCount < cEle.lstEle.Count; intCount++)

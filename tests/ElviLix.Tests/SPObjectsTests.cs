@@ -102,6 +102,35 @@ namespace ElviLix.Tests
 			Assert.Equal(Color.White.ToArgb(), ((Bitmap)pic.Image).GetPixel(20, 20).ToArgb());
 		}
 
+		[Fact]
+		public void Image_OfAUserDefinedChildThatItsParentDrewWithoutIt_IsDrawnWhenAskedFor()
+		{
+			Panel pnl = Place(new Panel(ref SPContainer), 0, 0, 100, 100);
+			classSweepAndPrune_Element cEle = new classSweepAndPrune_Element(ref SPContainer);
+			cEle.eSP_ObjectType = enuSweepPrune_ObjectType.UserDefined;
+			SPContainer.Add(ref cEle);
+			pnl.cEle.lstEle.Add(ref cEle);
+			SweepPrune_Object obj = new SweepPrune_Object(ref SPContainer);
+			obj.cEle = cEle;
+			obj.eSP_ObjectType = enuSweepPrune_ObjectType.UserDefined;
+			Place(obj, 10, 10, 20, 20);
+			obj.BackColor = Color.Red;
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+
+			Assert.Equal(Color.Red.ToArgb(), obj.Image.GetPixel(5, 5).ToArgb());
+		}
+
+		[Fact]
+		public void Textbox_BorderIsDrawnInItsForeColor()
+		{
+			Textbox txt = Place(new Textbox(ref SPContainer), 10, 10, 100, 20);
+			txt.Text = "ab";
+			txt.ForeColor = Color.Red;
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+
+			Assert.Equal(Color.Red.ToArgb(), ((Bitmap)pic.Image).GetPixel(10, 12).ToArgb());
+		}
+
 		void Click(Point pt)
 		{
 			SPContainer.MouseMove(pic, Mouse(pt, 0));
@@ -135,6 +164,23 @@ namespace ElviLix.Tests
 			Message msg = Message.Create(SPContainer.txtFocus.Handle, WM_CHAR, (IntPtr)'c', IntPtr.Zero);
 			WndProc.Invoke(SPContainer.txtFocus, new object[] { msg });
 			Assert.Equal("abc", txt.Text);
+		}
+
+		[Fact]
+		public void Textbox_SelectingWorksAfterASelectionWhileBuildingFailed()
+		{
+			Textbox txt = Place(new Textbox(ref SPContainer), 10, 10, 200, 20);
+			txt.Text = "abcdefgh";
+			// while the container is being built, the textbox has no image to draw the selection into
+			try { txt.SelectionLength = 1; }
+			catch (NullReferenceException) { }
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+
+			// DrawSelection waits for its semaphore first: a kept one would hang the next selection
+			Assert.True(txt.semDrawSelected.WaitOne(0), "the failed DrawSelection kept its semaphore");
+			txt.semDrawSelected.Release();
+			txt.SelectionLength = 2;
+			Assert.Equal("ab", txt.SelectedText);
 		}
 
 		[Fact]

@@ -251,6 +251,7 @@ namespace SPObjects {
             }
             set {
                 if(ForeColor_Dull != value) {
+                    sbrForeColor_Dull.Dispose();
                     sbrForeColor_Dull = new SolidBrush(value);
                     clrForeColor_Dull = value;
                     if(Forecolor_Change != null)
@@ -265,6 +266,7 @@ namespace SPObjects {
             }
             set {
                 if(ForeColor_Highlight != value) {
+                    sbrForeColor_Highlight.Dispose();
                     sbrForeColor_Highlight = new SolidBrush(value);
                     clrForeColor_Highlight = value;
                     cEle.NeedsToBeRedrawn = true;
@@ -282,7 +284,9 @@ namespace SPObjects {
             }
             set {
                 if(ForeColor != value) {
+                    sbrForeColor_Dull.Dispose();
                     sbrForeColor_Dull = new SolidBrush(value);
+                    clrForeColor_Dull = value;
                     if(eSP_ObjectType == enuSweepPrune_ObjectType.UserDefined)
                         cEle.ForeColor = value;
                     cEle.NeedsToBeRedrawn = true;
@@ -631,6 +635,8 @@ namespace SPObjects {
                 return _Image;
             }
             set {
+                if(_Image != null && _Image != value)
+                    _Image.Dispose();
                 _Image = value;
                 cEle.NeedsToBeRedrawn = false;
             }
@@ -650,7 +656,7 @@ namespace SPObjects {
             if(this.SPContainer.BuildingInProgress)
                 return;
 
-            if(!cEle.NeedsToBeRedrawn && Image != null)
+            if(!cEle.NeedsToBeRedrawn && _Image != null)
                 return;
             if(cEle.rec.Width < 10 || cEle.rec.Height < 1)
                 return;
@@ -860,7 +866,8 @@ namespace SPObjects {
                     g.FillRectangle(sbrBackColor, recBorderArea);
 
                 g.DrawImage(bmpText, new Rectangle(0, 0, cEle.rec.Width, cEle.rec.Height), recBorderArea, GraphicsUnit.Pixel);
-                g.DrawRectangle(new Pen(ForeColor), new Rectangle(0, 0, cEle.rec.Width - 1, cEle.rec.Height - 1));
+                using(Pen pen = new Pen(ForeColor))
+                    g.DrawRectangle(pen, new Rectangle(0, 0, cEle.rec.Width - 1, cEle.rec.Height - 1));
 
                 if(bolCursorState) {
                     TextBox txtBox = SPContainer.txtFocus;
@@ -881,39 +888,44 @@ namespace SPObjects {
                     pos.X += (int)(Font.Size / 4); // offset for character index positions
                     if(Font.Size == 72) pos.X += txtBox.SelectionStart;
 
-                    g.DrawLine(new Pen(this.bolCursorState ? BackColor : ForeColor), pos, new Point(pos.X, pos.Y + Font.Height));
+                    using(Pen pen = new Pen(this.bolCursorState ? BackColor : ForeColor))
+                        g.DrawLine(pen, pos, new Point(pos.X, pos.Y + Font.Height));
                 }
             }
             Image = bmp;
         }
         public virtual void DrawSelection() {
             semDrawSelected.WaitOne();
+            try {
 
-            TextBox txtBox = SPContainer.txtFocus;
+                TextBox txtBox = SPContainer.txtFocus;
 
-            txtBox.Font = Font;
-            Point p1 = txtBox.GetPositionFromCharIndex(txtBox.SelectionStart);
-            if(txtBox.SelectionStart >= txtBox.Text.Length) {
-                if(txtBox.Text.Length > 0)
-                    p1.X = txtBox.GetPositionFromCharIndex(txtBox.Text.Length - 1).X + SweepPrune_Object.getCharWidth(txtBox.Text[txtBox.Text.Length - 1], Font);
-            }
-            Point p2 = txtBox.GetPositionFromCharIndex(txtBox.SelectionStart + txtBox.SelectionLength);
-            p2.X += 2;
-            if(txtBox.SelectionStart + txtBox.SelectionLength >= txtBox.Text.Length) {
-                if(txtBox.Text.Length > 0)
-                    p2.X = txtBox.GetPositionFromCharIndex(txtBox.Text.Length - 1).X + SweepPrune_Object.getCharWidth(txtBox.Text[txtBox.Text.Length - 1], Font);
-            }
-            Rectangle recSelectionBoundaries = new Rectangle(p1, new Size(p2.X - p1.X, Image.Height));
+                txtBox.Font = Font;
+                Point p1 = txtBox.GetPositionFromCharIndex(txtBox.SelectionStart);
+                if(txtBox.SelectionStart >= txtBox.Text.Length) {
+                    if(txtBox.Text.Length > 0)
+                        p1.X = txtBox.GetPositionFromCharIndex(txtBox.Text.Length - 1).X + SweepPrune_Object.getCharWidth(txtBox.Text[txtBox.Text.Length - 1], Font);
+                }
+                Point p2 = txtBox.GetPositionFromCharIndex(txtBox.SelectionStart + txtBox.SelectionLength);
+                p2.X += 2;
+                if(txtBox.SelectionStart + txtBox.SelectionLength >= txtBox.Text.Length) {
+                    if(txtBox.Text.Length > 0)
+                        p2.X = txtBox.GetPositionFromCharIndex(txtBox.Text.Length - 1).X + SweepPrune_Object.getCharWidth(txtBox.Text[txtBox.Text.Length - 1], Font);
+                }
+                Rectangle recSelectionBoundaries = new Rectangle(p1, new Size(p2.X - p1.X, Image.Height));
 
-            Bitmap bmp = new Bitmap(Image);
-            using(Graphics g = Graphics.FromImage(bmp)) {
-                g.FillRectangle(sbrForeColor, recSelectionBoundaries);
-                g.DrawString(SelectedText, Font, sbrBackColor, recSelectionBoundaries.Location);
+                Bitmap bmp = new Bitmap(Image);
+                using(Graphics g = Graphics.FromImage(bmp)) {
+                    g.FillRectangle(sbrForeColor, recSelectionBoundaries);
+                    g.DrawString(SelectedText, Font, sbrBackColor, recSelectionBoundaries.Location);
+                }
+                Image = bmp;
+                cEle.NeedsToBeRedrawn = false;
+                this.SPContainer.NeedsToBeRedrawn = true;
             }
-            Image = bmp;
-            cEle.NeedsToBeRedrawn = false;
-            this.SPContainer.NeedsToBeRedrawn = true;
-            semDrawSelected.Release();
+            finally {
+                semDrawSelected.Release();
+            }
         }
         public virtual void DrawCursor(bool bolCursorState) {
             TextBox txtBox = SPContainer.txtFocus;
@@ -938,7 +950,8 @@ namespace SPObjects {
                 Bitmap bmp = new Bitmap(Image);
 
                 using(Graphics g = Graphics.FromImage(bmp)) {
-                    g.DrawLine(new Pen(bolCursorState ? BackColor : ForeColor), pos, new Point(pos.X, pos.Y + Font.Height));
+                    using(Pen pen = new Pen(bolCursorState ? BackColor : ForeColor))
+                        g.DrawLine(pen, pos, new Point(pos.X, pos.Y + Font.Height));
                 }
                 Image = bmp;
                 cEle.NeedsToBeRedrawn = false;

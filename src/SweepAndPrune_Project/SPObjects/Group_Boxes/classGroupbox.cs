@@ -50,12 +50,14 @@ namespace SPObjects
 				g.DrawArc(pen,new RectangleF(ptCurrentCorner.X-intGap,ptCurrentCorner.Y-intGap,2*intGap,2*intGap),(float)((i-Math.PI/2)*360.0/2/Math.PI),90);
 				ptPrevCorner = classSPMath.AddTwoPoints(ptCurrentCorner,new classRadialCoordinate(i,intGap).toPoint());
 			}
+			pen.Dispose();
 		}
 		public void DrawText(ref Graphics g)
 		{
 			Size szTextSize = TextRenderer.MeasureText(Text,Font);
 			Rectangle recText = new Rectangle(new Point(2*intGap,0),szTextSize);
-			g.DrawString(Text,Font,new SolidBrush(ForeColor_Dull),recText.Location);
+			using (SolidBrush sbr = new SolidBrush(ForeColor_Dull))
+				g.DrawString(Text,Font,sbr,recText.Location);
 		}
 		public override void Draw()
 		{

@@ -111,7 +111,7 @@ namespace SPObjects
 		public int NudWidth_Max()
 		{
 			int intWidthX = nudX.intNumPlaces * nudX.szChar.Width;
-			int intWidthY = nudY.intNumPlaces * nudY.szChar.Height;
+			int intWidthY = nudY.intNumPlaces * nudY.szChar.Width;
 
 			return (intWidthX > intWidthY ? intWidthX : intWidthY);
 		}

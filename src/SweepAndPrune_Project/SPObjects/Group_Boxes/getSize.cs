@@ -113,7 +113,7 @@ namespace SPObjects
 		public int NudWidth_Max()
 		{
 			int intWidthWidth = nudWidth.intNumPlaces * nudWidth.szChar.Width;
-			int intWidthHeight = nudHeight.intNumPlaces * nudHeight.szChar.Height;
+			int intWidthHeight = nudHeight.intNumPlaces * nudHeight.szChar.Width;
 
 			return (intWidthWidth > intWidthHeight ? intWidthWidth : intWidthHeight);
 		}
