@@ -294,13 +294,13 @@ namespace SPObjects
         {
             int c = 10;
             VScrollBar.Min = recSPArea.Top;
-            VScrollBar.Max = recSPArea.Height - recVisible.Height;
+            VScrollBar.Max = recSPArea.Bottom - recVisible.Height;
             VScrollBar.LargeChange = recVisible.Height;
             VScrollBar.SmallChange = VScrollBar.LargeChange / c;
             VScrollBar.Value = recVisible.Top;
             VScrollBar.Visible = (ScrollingStyle == enuScrollingStyle.ScrollBars && recVisible.Height < recSPArea.Height);
             HScrollBar.Min = recSPArea.Left;
-            HScrollBar.Max = recSPArea.Width - recVisible.Width;
+            HScrollBar.Max = recSPArea.Right - recVisible.Width;
             HScrollBar.LargeChange = recVisible.Width;
             HScrollBar.SmallChange = HScrollBar.LargeChange / c;
             HScrollBar.Value = recVisible.Left;
@@ -430,7 +430,7 @@ namespace SPObjects
                 sbrForeColor_Dull = new SolidBrush (clrForeColor_Dull);
                 for (int i = 0; i < lstElements.Count; i++)
                     lstElements [i].ForeColor = ForeColor;
-                NeedsToBeRedrawn = false;
+                NeedsToBeRedrawn = true;
             }
         }
 
@@ -443,7 +443,7 @@ namespace SPObjects
                 {
                     clrForeColor_Highlight = value;
                     sbrForeColor_Highlight = new SolidBrush (clrForeColor_Highlight);
-                    NeedsToBeRedrawn = false;
+                    NeedsToBeRedrawn = true;
                 }
             }
         }
@@ -460,7 +460,7 @@ namespace SPObjects
             get { return (ForeColor_Dull); }
             set {
                 ForeColor_Dull = BackColor_Highlight = value;
-                NeedsToBeRedrawn = false;
+                NeedsToBeRedrawn = true;
             }
         }
 
@@ -473,7 +473,7 @@ namespace SPObjects
                 sbrBackColor_Dull = new SolidBrush (clrBackColor_Dull);
                 for (int i = 0; i < lstElements.Count; i++)
                     lstElements [i].BackColor = BackColor;
-                NeedsToBeRedrawn = false;
+                NeedsToBeRedrawn = true;
             }
         }
 
@@ -486,7 +486,7 @@ namespace SPObjects
                 {
                     clrBackColor_Highlight = value;
                     sbrBackColor_Highlight = new SolidBrush (clrBackColor_Highlight);
-                    NeedsToBeRedrawn = false;
+                    NeedsToBeRedrawn = true;
                 }
             }
         }
@@ -503,7 +503,7 @@ namespace SPObjects
             get { return (BackColor_Dull); }
             set {
                 BackColor_Dull = ForeColor_Highlight = value;
-                NeedsToBeRedrawn = false;
+                NeedsToBeRedrawn = true;
             }
         }
 
@@ -530,6 +530,8 @@ namespace SPObjects
                 return ((Bitmap)pic.Image);
             }
             set {
+                if (pic.Image != null && pic.Image != value)
+                    pic.Image.Dispose ();
                 pic.Image = value;
                 NeedsToBeRedrawn = false; 
             }
@@ -1312,6 +1314,8 @@ namespace SPObjects
                                 {
                                     txtFocus.SelectionStart = txt.SelectionStart = indexMouseDown_This;
                                 }
+                                else
+                                    txtFocus.SelectionStart = txt.SelectionStart = txt.indexMouseDown;
                                 txt.Draw ();
                                 txt.DrawSelection ();
                             }
@@ -1336,73 +1340,76 @@ namespace SPObjects
         // ===========================================================================:
         public void MouseDown (object sender, MouseEventArgs e)
         {
+            // LostFocus and GotFocus are raised here, once each and only when the focus moves:
+            // the focus is not moved through the cEleFocused setter, which would raise them again
+            bool bolFocusChanged = (cEleFocused != cEleUnderMouse);
             if (cEleFocused != null)
             {
                 switch (cEleFocused.eSP_ObjectType)
                 {
                     case enuSweepPrune_ObjectType.Button:
                         Button btn1 = (Button)cEleFocused.obj;
-                        if (btn1.LostFocus != null)
+                        if (btn1.LostFocus != null && bolFocusChanged)
                             btn1.LostFocus (btn1, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.CheckBox:
                         CheckBox chx = (CheckBox)cEleFocused.obj;
-                        if (chx.LostFocus != null)
+                        if (chx.LostFocus != null && bolFocusChanged)
                             chx.LostFocus (chx, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.getPoint:
                         getPoint gpt = (getPoint)cEleFocused.obj;
-                        if (gpt.LostFocus != null)
+                        if (gpt.LostFocus != null && bolFocusChanged)
                             gpt.LostFocus (gpt, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.getRectangle:
                         getRectangle grc = (getRectangle)cEleFocused.obj;
-                        if (grc.LostFocus != null)
+                        if (grc.LostFocus != null && bolFocusChanged)
                             grc.LostFocus (grc, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.getSize:
                         getSize gsz = (getSize)cEleFocused.obj;
-                        if (gsz.LostFocus != null)
+                        if (gsz.LostFocus != null && bolFocusChanged)
                             gsz.LostFocus (gsz, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.GroupBox:
                         GroupBox grb = (GroupBox)cEleFocused.obj;
-                        if (grb.LostFocus != null)
+                        if (grb.LostFocus != null && bolFocusChanged)
                             grb.LostFocus (grb, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.Label:
                         Label lbl = (Label)cEleFocused.obj;
-                        if (lbl.LostFocus != null)
+                        if (lbl.LostFocus != null && bolFocusChanged)
                             lbl.LostFocus (lbl, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.ListBox:
                         ListBox lbx = (ListBox)cEleFocused.obj;
-                        if (lbx.LostFocus != null)
+                        if (lbx.LostFocus != null && bolFocusChanged)
                             lbx.LostFocus (lbx, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.numericUpDown:
                         numericUpDown nud = (numericUpDown)cEleFocused.obj;
-                        if (nud.LostFocus != null)
+                        if (nud.LostFocus != null && bolFocusChanged)
                             nud.LostFocus (nud, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.Panel:
                         Panel pnl = (Panel)cEleFocused.obj;
-                        if (pnl.LostFocus != null)
+                        if (pnl.LostFocus != null && bolFocusChanged)
                             pnl.LostFocus (pnl, new EventArgs ());
                         break;
 
                     case enuSweepPrune_ObjectType.ProgressBar:
                         ProgressBar prb = (ProgressBar)cEleFocused.obj;
-                        if (prb.LostFocus != null)
+                        if (prb.LostFocus != null && bolFocusChanged)
                             prb.LostFocus (prb, new EventArgs ());
                         break;
 
@@ -1411,7 +1418,7 @@ namespace SPObjects
                         DrawCursor (false);
                         txt.SelectionStart = txtFocus.SelectionStart;
                         txt.SelectionLength = txtFocus.SelectionLength;
-                        if (txt.LostFocus != null)
+                        if (txt.LostFocus != null && bolFocusChanged)
                             txt.LostFocus (txt, new EventArgs ());
                         break;
 
@@ -1424,14 +1431,14 @@ namespace SPObjects
                 }
             }
 
-            if (cEleFocused != cEleUnderMouse) cEleFocused = cEleUnderMouse;
+            if (bolFocusChanged) _cEleFocused = cEleUnderMouse;
             if (cEleFocused != null)
             {
                 switch (cEleFocused.eSP_ObjectType)
                 {
                     case enuSweepPrune_ObjectType.Button:
                         Button btn1 = (Button)cEleFocused.obj;
-                        if (btn1.GotFocus != null)
+                        if (btn1.GotFocus != null && bolFocusChanged)
                             btn1.GotFocus (btn1, new EventArgs ());
                         if (btn1.MouseDown != null)
                             btn1.MouseDown (btn1, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1439,7 +1446,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.CheckBox:
                         CheckBox chx = (CheckBox)cEleFocused.obj;
-                        if (chx.GotFocus != null)
+                        if (chx.GotFocus != null && bolFocusChanged)
                             chx.GotFocus (chx, new EventArgs ());
                         if (chx.MouseDown != null)
                             chx.MouseDown (chx, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1447,7 +1454,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.getPoint:
                         getPoint gpt = (getPoint)cEleFocused.obj;
-                        if (gpt.GotFocus != null)
+                        if (gpt.GotFocus != null && bolFocusChanged)
                             gpt.GotFocus (gpt, new EventArgs ());
                         if (gpt.MouseDown != null)
                             gpt.MouseDown (gpt, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1455,7 +1462,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.getRectangle:
                         getRectangle grc = (getRectangle)cEleFocused.obj;
-                        if (grc.GotFocus != null)
+                        if (grc.GotFocus != null && bolFocusChanged)
                             grc.GotFocus (grc, new EventArgs ());
                         if (grc.MouseDown != null)
                             grc.MouseDown (grc, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1463,7 +1470,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.getSize:
                         getSize gsz = (getSize)cEleFocused.obj;
-                        if (gsz.GotFocus != null)
+                        if (gsz.GotFocus != null && bolFocusChanged)
                             gsz.GotFocus (gsz, new EventArgs ());
                         if (gsz.MouseDown != null)
                             gsz.MouseDown (gsz, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1471,7 +1478,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.GroupBox:
                         GroupBox grb = (GroupBox)cEleFocused.obj;
-                        if (grb.GotFocus != null)
+                        if (grb.GotFocus != null && bolFocusChanged)
                             grb.GotFocus (grb, new EventArgs ());
                         if (grb.MouseDown != null)
                             grb.MouseDown (grb, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1479,7 +1486,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.Label:
                         Label lbl = (Label)cEleFocused.obj;
-                        if (lbl.GotFocus != null)
+                        if (lbl.GotFocus != null && bolFocusChanged)
                             lbl.GotFocus (lbl, new EventArgs ());
                         if (lbl.MouseDown != null)
                             lbl.MouseDown (lbl, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1488,7 +1495,7 @@ namespace SPObjects
                     case enuSweepPrune_ObjectType.ListBox:
                         ListBox lbx = (ListBox)cEleFocused.obj;
                         lbx.lbx_MouseDown (lbx, MouseEventArgs_Shift (e, cEleUnderMouse));
-                        if (lbx.GotFocus != null)
+                        if (lbx.GotFocus != null && bolFocusChanged)
                             lbx.GotFocus (lbx, new EventArgs ());
                         if (lbx.MouseDown != null)
                             lbx.MouseDown (lbx, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1496,7 +1503,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.numericUpDown:
                         numericUpDown nud = (numericUpDown)cEleFocused.obj;
-                        if (nud.GotFocus != null)
+                        if (nud.GotFocus != null && bolFocusChanged)
                             nud.GotFocus (nud, new EventArgs ());
                         if (nud.MouseDown != null)
                             nud.MouseDown (nud, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1504,7 +1511,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.Panel:
                         Panel pnl = (Panel)cEleFocused.obj;
-                        if (pnl.GotFocus != null)
+                        if (pnl.GotFocus != null && bolFocusChanged)
                             pnl.GotFocus (pnl, new EventArgs ());
                         if (pnl.MouseDown != null)
                             pnl.MouseDown (pnl, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1512,7 +1519,7 @@ namespace SPObjects
 
                     case enuSweepPrune_ObjectType.ProgressBar:
                         ProgressBar prb = (ProgressBar)cEleFocused.obj;
-                        if (prb.GotFocus != null)
+                        if (prb.GotFocus != null && bolFocusChanged)
                             prb.GotFocus (prb, new EventArgs ());
                         if (prb.MouseDown != null)
                             prb.MouseDown (prb, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1531,7 +1538,7 @@ namespace SPObjects
                         txtFocus.Width = txt.recSPArea.Width + 20;
                         txtFocus.Focus ();
                         bolTxtFocus_IgnoreEvents = false;
-                        if (txt.GotFocus != null)
+                        if (txt.GotFocus != null && bolFocusChanged)
                             txt.GotFocus (txt, new EventArgs ());
                         if (txt.MouseDown != null)
                             txt.MouseDown (txt, MouseEventArgs_Shift (e, cEleUnderMouse));
@@ -1944,6 +1951,7 @@ namespace SPObjects
                 if (Math.Abs (MouseLocation.X - value.X) +
                     Math.Abs (MouseLocation.Y - value.Y) > 2)
                 {
+                    _MouseLocation = value;
                     DateTime t = DateTime.Now;
                     List<classSweepAndPrune_Element> hs = Search (value);
                     DateTime t2 = DateTime.Now;
@@ -1961,7 +1969,6 @@ namespace SPObjects
                     }
                     else
                         cEleUnderMouse = null;
-                    _MouseLocation = value;
                 }
             }
         }

@@ -31,7 +31,11 @@ namespace SPObjects
             }
         }
         public void Insert (int index, ref classSweepAndPrune_Element cEle) {
-            if (index >= 0 && index < lst.Count) lst.Insert(index, cEle);
+            if (index >= 0 && index <= lst.Count) {
+                lst.Insert(index, cEle);
+                // set the backpointer
+                cEle.Parent = Parent;
+            }
         }
         public bool Contains(ref classSweepAndPrune_Element cEle)
         {
@@ -110,7 +114,7 @@ namespace SPObjects
         public void SendToBack() {
             SPContainer.lstElements.Remove(this);
             if (Parent != null) {
-                SPContainer.lstElements.Insert (Parent.Index, this);
+                SPContainer.lstElements.Insert (Parent.Index + 1, this);
             }
             else SPContainer.lstElements.Insert(0, this);
         }
@@ -238,7 +242,7 @@ namespace SPObjects
             // then insert them behind the parent (at Index)
             intIndex = SPContainer.lstElements.IndexOf(this);
             for (int i = 0; i < lstEle.Count; i++)
-                SPContainer.lstElements.Insert(intIndex + 1, lstEle.lst[i]);
+                SPContainer.lstElements.Insert(intIndex + 1 + i, lstEle.lst[i]);
             // then call DrawSequence_Set in all the children also
             for (int i = 0; i < lstEle.Count; i++)
                 lstEle.lst[i].DrawSequence_Set();
@@ -550,6 +554,7 @@ namespace SPObjects
                 if (_clrBackColor_Highlight != value)
                 {
                     _clrBackColor_Highlight = value;
+                    _sbrBackColor_Highlight.Dispose();
                     _sbrBackColor_Highlight = new System.Drawing.SolidBrush(_clrBackColor_Highlight);
                     NeedsToBeRedrawn = true;
                 }
@@ -578,6 +583,7 @@ namespace SPObjects
                 if (_backColor != value)
                 {
                     _backColor = value;
+                    _sbrBackColor_Dull.Dispose();
                     _sbrBackColor_Dull = new System.Drawing.SolidBrush(_backColor);
                     NeedsToBeRedrawn = true;
                     // continue recursively with all the children

@@ -67,6 +67,11 @@ namespace ElviLix.Tests
 			Same(new SweepPrune_Object[] { grb, btnChild }, SPContainer.Search(new Point(215, 15)));
 			// the child's own rec holds (15, 15), but it stands at its parent's place
 			Same(new SweepPrune_Object[] { pnlA }, SPContainer.Search(new Point(15, 15)));
+			// a child inserted at the end of its parent's list stands at its parent's place too
+			Button btnInserted = new Button(ref SPContainer);
+			grb.cEle.lstEle.Insert(grb.cEle.lstEle.Count, ref btnInserted.cEle);
+			Place(btnInserted, 40, 40, 20, 20);
+			Same(new SweepPrune_Object[] { grb, btnInserted }, SPContainer.Search(new Point(245, 45)));
 
 			Same(new SweepPrune_Object[] { pnlA, pnlB }, SPContainer.Search(new Rectangle(90, 90, 20, 20)));
 			Same(new SweepPrune_Object[] { pnlB, grb }, SPContainer.Search(new Point(140, 60), new Point(205, 160)));
@@ -100,6 +105,19 @@ namespace ElviLix.Tests
 			btn.Hide();
 
 			Assert.Equal(Color.White.ToArgb(), ((Bitmap)pic.Image).GetPixel(20, 20).ToArgb());
+		}
+
+		[Fact]
+		public void SendToBack_AChildStaysAfterItsParentInTheDrawOrder()
+		{
+			GroupBox grb = Place(new GroupBox(ref SPContainer), 0, 0, 100, 100);
+			Button btnA = new Button(ref SPContainer), btnB = new Button(ref SPContainer);
+			grb.cEle.lstEle.Add(ref btnA.cEle);
+			grb.cEle.lstEle.Add(ref btnB.cEle);
+
+			btnB.SendToBack();
+
+			Assert.Equal(new[] { grb.cEle.ID, btnB.cEle.ID, btnA.cEle.ID }, SPContainer.lstElements.Select(cEle => cEle.ID));
 		}
 
 		[Fact]
@@ -164,6 +182,48 @@ namespace ElviLix.Tests
 			Message msg = Message.Create(SPContainer.txtFocus.Handle, WM_CHAR, (IntPtr)'c', IntPtr.Zero);
 			WndProc.Invoke(SPContainer.txtFocus, new object[] { msg });
 			Assert.Equal("abc", txt.Text);
+		}
+
+		[Fact]
+		public void Click_MovesTheFocus_LostFocusAndGotFocusOnceEachAndOnlyWhenItMoves()
+		{
+			Button btnA = Place(new Button(ref SPContainer), 10, 10, 100, 20);
+			Button btnB = Place(new Button(ref SPContainer), 10, 40, 100, 20);
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+			string strEvents = "";
+			btnA.GotFocus = (sender, e) => strEvents += "A+";
+			btnA.LostFocus = (sender, e) => strEvents += "A-";
+			btnB.GotFocus = (sender, e) => strEvents += "B+";
+			btnB.LostFocus = (sender, e) => strEvents += "B-";
+
+			Click(new Point(20, 20));
+			Click(new Point(20, 20));
+			Click(new Point(20, 50));
+
+			Assert.Equal("A+A-B+", strEvents);
+		}
+
+		[Fact]
+		public void Textbox_DragLeftOfWhereTheMouseWentDownThenRightOfIt_SelectsFromThere()
+		{
+			Textbox txt = Place(new Textbox(ref SPContainer), 10, 10, 200, 20);
+			txt.Text = "abcdefgh";
+			Building_Complete(new Rectangle(0, 0, 300, 300));
+			using (Form form = new Form())
+			{
+				// the hidden TextBox lays out its characters once it is shown
+				form.Controls.Add(pic);
+				form.Show();
+				Func<int, Point> ptChar = (intIndex) => new Point(10 + txt.GetPositionFromCharIndex(intIndex).X + 1, 15);
+
+				SPContainer.MouseMove(pic, Mouse(ptChar(4), 0));
+				SPContainer.MouseDown(pic, Mouse(ptChar(4), 0));
+				SPContainer.MouseMove(pic, Mouse(ptChar(1), 0));
+				Assert.Equal(new[] { 1, 3 }, new[] { txt.SelectionStart, txt.SelectionLength });
+				SPContainer.MouseMove(pic, Mouse(ptChar(6), 0));
+
+				Assert.Equal(new[] { 4, 2 }, new[] { txt.SelectionStart, txt.SelectionLength });
+			}
 		}
 
 		[Fact]
