@@ -382,6 +382,7 @@ namespace ElviLix
 				classAVI_Writer.cRecFileInfo.FrameRate = nudFrameRate.Value;
 				classAVI_Writer.tmrCapture.Interval = 1000 / nudFrameRate.Value;
 				classAVI_Writer.recSelect = formScreenSelect.recSelect;
+				formScreenSelect.Dispose();
 
 				classAVI_Writer.Start();
 			}
@@ -398,8 +399,8 @@ namespace ElviLix
 			lblHeading.Width = Width;
 			lblHeading.Height = TextRenderer.MeasureText(lblHeading.Text, lblHeading.Font).Height;
 
-			Bitmap bmp = new Bitmap(Resources.Pause);
-			btnPause.Size = btnStartStop.Size = bmp.Size;
+			using (Bitmap bmp = Resources.Pause)
+				btnPause.Size = btnStartStop.Size = bmp.Size;
 
 
 			int iShift = (Width - btnPause.Width - btnStartStop.Width) / 3;
@@ -420,11 +421,15 @@ namespace ElviLix
 			Bitmap bmpBack = new Bitmap(Width, Height);
 
 			using (Graphics g = Graphics.FromImage(bmpBack))
+			using (SolidBrush sbr = new SolidBrush(SPContainer.BackColor))
+			using (Pen pen = new Pen(ForeColor))
 			{
-				g.FillRectangle(new SolidBrush(ForeColor), new RectangleF(0, 0, Width, Height));
-				g.DrawRectangle(new Pen(ForeColor), new Rectangle(0, 0, Width-1, Height-1));
+				g.FillRectangle(sbr, new RectangleF(0, 0, Width, Height));
+				g.DrawRectangle(pen, new Rectangle(0, 0, Width-1, Height-1));
 			}
 
+			if (SPContainer.BackgroundImage != null)
+				SPContainer.BackgroundImage.Dispose();
 			SPContainer.BackgroundImage = bmpBack;
 
 			SPContainer.recVisible = SPContainer.recSPArea = new Rectangle(0, 0, Width, Height);

@@ -38,6 +38,14 @@ namespace ElviLix
 			pic.MouseMove += Pic_MouseMove;
 			
 			Activated += FormScreenSelect_Activated;
+			Disposed += FormScreenSelect_Disposed;
+		}
+
+		private void FormScreenSelect_Disposed(object sender, EventArgs e)
+		{
+			if (pic.Image != null && pic.Image != bmpScreen)
+				pic.Image.Dispose();
+			bmpScreen.Dispose();
 		}
 
 		private void FormScreenSelect_Activated(object sender, EventArgs e)
@@ -93,6 +101,8 @@ namespace ElviLix
 						g.DrawLine(pen, ptMouse.X + 2 * iSquare, ptMouse.Y , ptMouse.X + 2 * iSquare + iLineSeg, ptMouse.Y );
 					}
 
+					if (pic.Image != null && pic.Image != bmpScreen)
+						pic.Image.Dispose();
 					pic.Image = bmp;
 
 					break;
@@ -105,6 +115,8 @@ namespace ElviLix
 						g.DrawRectangle(Pens.Yellow, recSelect);
 					}
 
+					if (pic.Image != null && pic.Image != bmpScreen)
+						pic.Image.Dispose();
 					pic.Image = bmpSelect;
 
 					break;

@@ -14,7 +14,8 @@ namespace CSRegisterHotkey
 		const int GrabModeAsync = 1;
 
 		delegate int XErrorHandler(IntPtr display, IntPtr errorEvent);
-		static XErrorHandler errorHandler_Ignore = (display, errorEvent) => 0;
+		static bool bolGrabFailed = false;
+		static XErrorHandler errorHandler_Ignore = (display, errorEvent) => { bolGrabFailed = true; return 0; };
 
 		[DllImport("libX11.so.6")]
 		static extern IntPtr XOpenDisplay(IntPtr name);
@@ -36,7 +37,7 @@ namespace CSRegisterHotkey
 		static extern int XNextEvent(IntPtr display, IntPtr xevent);
 
 
-		public static void Register(IntPtr hWnd, Keys key, KeyModifiers modifiers, EventHandler handler)
+		public static bool Register(IntPtr hWnd, Keys key, KeyModifiers modifiers, EventHandler handler)
 		{
 			Control ctrl = Control.FromHandle(hWnd);
 			IntPtr display = XOpenDisplay(IntPtr.Zero);
@@ -50,6 +51,7 @@ namespace CSRegisterHotkey
 			if ((modifiers & KeyModifiers.Windows) != 0) uintMask |= 64;	// Mod4Mask
 
 			// a key that is grabbed already is not taken (BadAccess), as RegisterHotKey fails then
+			bolGrabFailed = false;
 			IntPtr previousHandler = XSetErrorHandler(errorHandler_Ignore);
 			// the key also counts with Caps Lock (LockMask) or Num Lock (Mod2Mask) on
 			foreach (uint uintLocks in new uint[] { 0, 2, 16, 18 })
@@ -74,6 +76,7 @@ namespace CSRegisterHotkey
 			});
 			thread.IsBackground = true;
 			thread.Start();
+			return !bolGrabFailed;
 		}
 	}
 }

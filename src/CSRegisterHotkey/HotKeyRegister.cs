@@ -24,17 +24,17 @@ namespace CSRegisterHotkey
 		static extern bool RegisterHotKey(IntPtr hWnd, int id, uint fsModifiers, uint vk);
 
 
-		public static void hotKey_Register(IntPtr hWnd, Keys key, KeyModifiers modifiers, EventHandler handler)
+		// false when the key is not taken, as when another program has registered it already
+		public static bool hotKey_Register(IntPtr hWnd, Keys key, KeyModifiers modifiers, EventHandler handler)
 		{
 			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-			{
-				classX11HotKey.Register(hWnd, key, modifiers, handler);
-				return;
-			}
+				return classX11HotKey.Register(hWnd, key, modifiers, handler);
 
 			int intID = ++intHotKeyID;
-			if (RegisterHotKey(hWnd, intID, (uint)modifiers, (uint)key))
-				Application.AddMessageFilter(new classHotKeyFilter(hWnd, intID, handler));
+			if (!RegisterHotKey(hWnd, intID, (uint)modifiers, (uint)key))
+				return false;
+			Application.AddMessageFilter(new classHotKeyFilter(hWnd, intID, handler));
+			return true;
 		}
 
 

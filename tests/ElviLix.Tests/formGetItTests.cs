@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -43,6 +44,9 @@ namespace ElviLix.Tests
 				Point ptCenter = new Point(btnStartStop.Left + btnStartStop.Width / 2, btnStartStop.Top + btnStartStop.Height / 2);
 				Assert.Equal(new[] { btnStartStop.cEle.ID }, SPContainer.Search(ptCenter).Select(cEle => cEle.ID));
 				Assert.Equal(Color.FromArgb(255, 0, 0), ((Bitmap)SPContainer.pic.Image).GetPixel(ptCenter.X, ptCenter.Y));
+				// beside it the white background, at the edge the border
+				Assert.Equal(Color.White.ToArgb(), ((Bitmap)SPContainer.pic.Image).GetPixel(form.Width - 4, ptCenter.Y).ToArgb());
+				Assert.Equal(form.ForeColor.ToArgb(), ((Bitmap)SPContainer.pic.Image).GetPixel(0, ptCenter.Y).ToArgb());
 			}
 		}
 
@@ -86,6 +90,35 @@ namespace ElviLix.Tests
 
 			mnuItems[1].PerformClick();
 			Assert.True(form.IsDisposed);
+		}
+
+		static void Mouse(PictureBox pic, string strOnMouse, MouseButtons button, int x, int y)
+		{
+			typeof(Control).GetMethod(strOnMouse, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pic, new object[] { new MouseEventArgs(button, 0, x, y, 0) });
+		}
+
+		[Fact]
+		public void ScreenSelect_DragMarksTheRegion_EachReplacedShotIsReleased()
+		{
+			using (formScreenSelect form = new formScreenSelect())
+			{
+				form.Show();
+				PictureBox pic = form.Controls.OfType<PictureBox>().Single();
+				Assert.True(Pump.Until(() => pic.Image != null, 10000), "formScreenSelect shows no shot: is a window manager running?");
+
+				Mouse(pic, "OnMouseMove", MouseButtons.None, 100, 100);
+				Image imgCrosshair = pic.Image;
+				Mouse(pic, "OnMouseDown", MouseButtons.Left, 100, 100);
+				Mouse(pic, "OnMouseMove", MouseButtons.Left, 300, 150);
+				Image imgRegion = pic.Image;
+				Mouse(pic, "OnMouseMove", MouseButtons.Left, 50, 200);
+				Mouse(pic, "OnMouseUp", MouseButtons.Left, 50, 200);
+
+				Assert.Equal(new Rectangle(50, 100, 50, 100), form.recSelect);
+				// a disposed image has no size
+				Assert.Throws<ArgumentException>(() => imgCrosshair.Width);
+				Assert.Throws<ArgumentException>(() => imgRegion.Width);
+			}
 		}
 
 		[Fact]
