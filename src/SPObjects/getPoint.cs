@@ -81,22 +81,22 @@ namespace SPObjects
 				ValueChanged(this,e);
 			}
 		}
-		new private void GrbSizeChanged(object sender, EventArgs e)
+		private void GrbSizeChanged(object sender, EventArgs e)
 		{
 			placeObjects();
 			cEle.NeedsToBeRedrawn = true;
 		}
-		new private void GrbLocationChanged(object sender, EventArgs e)
+		private void GrbLocationChanged(object sender, EventArgs e)
 		{
 			placeObjects();
 			cEle.NeedsToBeRedrawn = true;
 		}
-		new private void GrbForecolorChanged(object sender, EventArgs e)
+		private void GrbForecolorChanged(object sender, EventArgs e)
 		{
 			nudX.ForeColor =  
 			nudY.ForeColor = lblY.ForeColor = lblX.ForeColor = ForeColor;
 		}
-		new private void GrbBackcolorChanged(object sender, EventArgs e)
+		private void GrbBackcolorChanged(object sender, EventArgs e)
 		{
 			nudX.BackColor = nudY.BackColor = lblY.BackColor = lblX.BackColor = BackColor;
 		}

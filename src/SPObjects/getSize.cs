@@ -84,22 +84,22 @@ namespace SPObjects
 				ValueChanged(this,e);
 			}
 		}
-		new private void GrbSizeChanged(object sender, EventArgs e)
+		private void GrbSizeChanged(object sender, EventArgs e)
 		{
 			placeObjects();
 			cEle.NeedsToBeRedrawn = true;
 		}
-		new private void GrbLocationChanged(object sender, EventArgs e)
+		private void GrbLocationChanged(object sender, EventArgs e)
 		{
 			placeObjects();
 			cEle.NeedsToBeRedrawn = true;
 		}
-		new private void GrbForecolorChanged(object sender, EventArgs e)
+		private void GrbForecolorChanged(object sender, EventArgs e)
 		{
 			nudWidth.ForeColor =  
 			nudHeight.ForeColor = lblHeight.ForeColor = lblWidth.ForeColor = ForeColor;
 		}
-		new private void GrbBackcolorChanged(object sender, EventArgs e)
+		private void GrbBackcolorChanged(object sender, EventArgs e)
 		{
 			nudWidth.BackColor = nudHeight.BackColor = lblHeight.BackColor = lblWidth.BackColor = BackColor;
 		}
