@@ -250,8 +250,6 @@ namespace SPObjects
 
         private void szChar_Set()
         {
-            int intChars = 4096;
-            string strChars = "".PadRight(intChars, '#');
             szChar = new Size(getCharWidth('#', Font), getCharHeight('#', Font));
             
         }
@@ -320,7 +318,6 @@ namespace SPObjects
                     #endregion
 
                     string strValue = intPartialValueMod.ToString();
-                    Size szStrValue = TextRenderer.MeasureText(strValue, Font);
 
                     g.DrawString(strValue, Font,
                         (intPlace == intHighlightIndex ? sbrBackColor : sbrForeColor),

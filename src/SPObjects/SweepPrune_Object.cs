@@ -540,11 +540,7 @@ namespace SPObjects {
         }
         public virtual int Width {
             get {
-                bool bolUsesLocalDrawBuffer = false; //  the object uses a local buffer
-                if(bolUsesLocalDrawBuffer)
-                    return -1;
-                else
-                    return cEle.rec.Width;
+                return cEle.rec.Width;
             }
             set {
                 if(cEle.rec.Width != value) {

@@ -569,9 +569,6 @@ namespace SPObjects
                 return;
             if (BackgroundImage != null && (BackgroundImage.Width < 10 || BackgroundImage.Height < 10))
                 return;
-            DateTime t = DateTime.Now;
-            int dbgCount = 0;
-            string dbg = "";
             Bitmap bmp;
             if (RecVisible_Changed == true)
                 bmp = new Bitmap (pic.Width, pic.Height);
@@ -720,11 +717,6 @@ namespace SPObjects
                             break;
                     }
                 }
-                else
-                {
-                    dbgCount++;
-                    dbg = dbg + "\r\n " + dbgCount.ToString () + ")" + c.Name;
-                }
             }
             // Draw Scrollbars
             if (ScrollingStyle == enuScrollingStyle.ScrollBars)
@@ -748,8 +740,6 @@ namespace SPObjects
             Image = bmp;
             pic.Refresh ();
             RecVisible_Changed = lstElements_Removed = false;
-            DateTime t2 = DateTime.Now;
-            TimeSpan sp = t2.Subtract (t);
         }
 
 
@@ -1218,8 +1208,7 @@ namespace SPObjects
                     if (HScrollBar.Visible == true && HScrollBar.Grabbed == true)
                     {
                         double dXDif = ptMouse.X - HScrollBar.ptGrab.X;
-                        int i = HScrollBar.Min + (int)((dXDif / HScrollBar.recDraw.Width) * recSPArea.Width);
-                        HScrollBar.Value = i;
+                        HScrollBar.Value = HScrollBar.Min + (int)((dXDif / HScrollBar.recDraw.Width) * recSPArea.Width);
                         semMouseMove.Release ();
                         return;
                     }
@@ -1557,14 +1546,12 @@ namespace SPObjects
             if (VScrollBar.Visible == true && classSPMath.PointIsInsideARectangle (ptMouse, VScrollBar.recSliderDraw))
             {
                 VScrollBar.Grabbed = true;
-                Point ptCorrd = classSPMath.SubTwoPoints (ptMouse, VScrollBar.recSliderDraw.Location);
-                VScrollBar.ptGrab = ptCorrd;
+                VScrollBar.ptGrab = classSPMath.SubTwoPoints (ptMouse, VScrollBar.recSliderDraw.Location);
             }
             if (HScrollBar.Visible == true && classSPMath.PointIsInsideARectangle (ptMouse, HScrollBar.recSliderDraw))
             {
                 HScrollBar.Grabbed = true;
-                Point ptCorrd = classSPMath.SubTwoPoints (ptMouse, HScrollBar.recSliderDraw.Location);
-                HScrollBar.ptGrab = ptCorrd;
+                HScrollBar.ptGrab = classSPMath.SubTwoPoints (ptMouse, HScrollBar.recSliderDraw.Location);
             }
         }
 
@@ -1952,10 +1939,7 @@ namespace SPObjects
                     Math.Abs (MouseLocation.Y - value.Y) > 2)
                 {
                     _MouseLocation = value;
-                    DateTime t = DateTime.Now;
                     List<classSweepAndPrune_Element> hs = Search (value);
-                    DateTime t2 = DateTime.Now;
-                    TimeSpan sp = t2.Subtract (t);
                     if (hs != null && hs.Count > 0)
                     {
                         var lstFound = from ele in hs orderby ele.Index descending select ele;

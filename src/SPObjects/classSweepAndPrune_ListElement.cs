@@ -123,8 +123,7 @@ namespace SPObjects
             {
                 List<classSweepAndPrune_Element> lst = new List<classSweepAndPrune_Element>();
                 lst.AddRange (Parent.lstEle.lst);
-                var lst2 = lst.OrderByDescending(child => child.Index);
-                lst = lst2.ToList<classSweepAndPrune_Element>();
+                lst = lst.OrderByDescending(child => child.Index).ToList();
                 if (this !=lst[0]) {
                     if (SPContainer.lstElements.Count > lst[0].Index) {
                         SPContainer.lstElements.Remove(this);
