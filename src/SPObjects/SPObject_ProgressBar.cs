@@ -112,10 +112,10 @@ namespace SPObjects
             if (!cEle.NeedsToBeRedrawn || this.SPContainer.BuildingInProgress) { return; }
             #endregion
 
-            double dblRange = (double)(Max - Min);
-            double dblValue = (double)(Value - Min);
+            double dblRange = Max - Min;
+            double dblValue = Value - Min;
             double dblProgress = dblValue / dblRange;
-            int intLength = (int)((double)Width * dblProgress);
+            int intLength = (int)(Width * dblProgress);
 
             #region Measure Text to Calculate Y-Coord
             Size szText = TextRenderer.MeasureText(Text, Font);
