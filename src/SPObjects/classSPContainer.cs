@@ -575,10 +575,10 @@ namespace SPObjects
             else
                 bmp = new Bitmap (pic.Image);
             Rectangle recBmp = new Rectangle (0, 0, bmp.Width, bmp.Height);
-            List<classSweepAndPrune_Element> hsAll = classSweepAndPrune_Engine.Search (recVisible, ref cMyRef);
+            List<classSweepAndPrune_Element> lstAll = classSweepAndPrune_Engine.Search (recVisible, ref cMyRef);
 
-            var hsAllList = from cEle in hsAll orderby cEle.Index select cEle;
-            hsAll = hsAllList.ToList ();
+            var lstAllSorted = from cEle in lstAll orderby cEle.Index select cEle;
+            lstAll = lstAllSorted.ToList ();
             g = Graphics.FromImage (bmp);
             if (RecVisible_Changed == true || lstElements_Removed == true)
             {
@@ -588,9 +588,9 @@ namespace SPObjects
                     g.FillRectangle (sbrBackColor, recBmp);
             }
 
-            for (int i = 0; i < hsAll.Count; i++)
+            for (int i = 0; i < lstAll.Count; i++)
             {
-                classSweepAndPrune_Element c = hsAll [i];
+                classSweepAndPrune_Element c = lstAll [i];
                 if (c.Visible == true &&
                     (c.NeedsToBeRedrawn == true || RecVisible_Changed == true || lstElements_Removed == true))
                 {
@@ -1939,15 +1939,15 @@ namespace SPObjects
                     Math.Abs (MouseLocation.Y - value.Y) > 2)
                 {
                     _MouseLocation = value;
-                    List<classSweepAndPrune_Element> hs = Search (value);
-                    if (hs != null && hs.Count > 0)
+                    List<classSweepAndPrune_Element> lstUnderMouse = Search (value);
+                    if (lstUnderMouse != null && lstUnderMouse.Count > 0)
                     {
-                        var lstFound = from ele in hs orderby ele.Index descending select ele;
-                        hs = lstFound.ToList ();
-                        while (hs.Count > 0 && !hs [0].Visible)
-                            hs.RemoveAt (0);
-                        if (hs.Count > 0)
-                            cEleUnderMouse = hs [0];
+                        var lstFound = from ele in lstUnderMouse orderby ele.Index descending select ele;
+                        lstUnderMouse = lstFound.ToList ();
+                        while (lstUnderMouse.Count > 0 && !lstUnderMouse [0].Visible)
+                            lstUnderMouse.RemoveAt (0);
+                        if (lstUnderMouse.Count > 0)
+                            cEleUnderMouse = lstUnderMouse [0];
                         else
                             cEleUnderMouse = null;
                     }
